@@ -243,12 +243,12 @@ namespace Sage.Windows.Forms.Controls.HubControl
 		public bool AutoExecute()
 		{
 			bool bAllTasksExecutedInAutoExecuteMode = true ;
-			// Auto execution stops at the first task whose mode is NotAvailable, so only a leading
+			// Auto execution stops at the first task whose mode is ManualExecution, so only a leading
 			// run of auto-capable tasks is executed; an auto-capable task after a manual one is
 			// never reached here, though GetAutoExecuteCount still counts it.
 			for (int i = 0; 
 				i < _TaskList.TaskCollection.Count &&
-				_TaskList.TaskCollection[i].AutoExecute != HubTask.AutoExecuteMode.NotAvailable;
+				_TaskList.TaskCollection[i].AutoExecute != HubTask.AutoExecuteMode.ManualExecution;
 				i++)
 			{
 				try
@@ -375,14 +375,14 @@ namespace Sage.Windows.Forms.Controls.HubControl
 		#endregion
 		#region Private Methods
 		/// <summary>
-		/// Counts every task whose mode is not NotAvailable, wherever it sits in the list.
+		/// Counts every task whose mode is not ManualExecution, wherever it sits in the list.
 		/// </summary>
 		private int GetAutoExecuteCount()
 		{
 			int nCount = 0;
 			foreach ( HubTask t in _TaskList.TaskCollection)
 			{
-				if ( t.AutoExecute != HubTask.AutoExecuteMode.NotAvailable)
+				if ( t.AutoExecute != HubTask.AutoExecuteMode.ManualExecution)
 				{
 					nCount++;
 				}
@@ -411,7 +411,7 @@ namespace Sage.Windows.Forms.Controls.HubControl
 		{
 			foreach ( HubTask t in _TaskList.TaskCollection)
 			{
-				if ( t.AutoExecute != HubTask.AutoExecuteMode.NotAvailable )
+				if ( t.AutoExecute != HubTask.AutoExecuteMode.ManualExecution )
 				{
 					if ( _TaskList.GetTaskStatus( t.TaskId) == HubTaskState.Complete && !t.AlwaysExecute) 
 						continue;

@@ -90,9 +90,9 @@ namespace Sage.Windows.Forms.Controls.HubControl
 		{
 			if (_DurationPictureBox != null)
 			{
-				// Duration tasks get the small commitment icon and every other value gets the big
+				// Quick tasks get the small commitment icon and every other value gets the big
 				// one. The image is picked again on each call, since the task may have changed.
-				if (_task.TimeCommitment == TaskTimeCommitment.Duration)
+				if (_task.TimeCommitment == TaskTimeCommitment.QuickTask)
 				{
 					_DurationPictureBox.Image = Sage.Windows.Forms.Controls.HubControl.Properties.Resources.SmallCommit;
 				}
