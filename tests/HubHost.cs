@@ -122,3 +122,25 @@ namespace HubControl.Tests
         }
     }
 }
+
+namespace HubControl.Tests
+{
+    /// <summary>
+    /// Gives each test a temp folder for its files, and task plug-ins with nothing recorded.
+    /// </summary>
+    public abstract class HubTestBase : IDisposable
+    {
+        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "hubtests-" + Guid.NewGuid().ToString("N"));
+
+        protected HubTestBase()
+        {
+            Directory.CreateDirectory(Folder);
+            RecordingTask.Reset();
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Folder, true);
+        }
+    }
+}

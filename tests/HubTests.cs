@@ -11,24 +11,11 @@ using Xunit;
 
 namespace HubControl.Tests
 {
-    public sealed class HubTests : IDisposable
+    public sealed class HubTests : HubTestBase
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "hubtests-" + Guid.NewGuid().ToString("N"));
-
-        public HubTests()
-        {
-            Directory.CreateDirectory(_folder);
-            RecordingTask.Reset();
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
-        }
-
         private HubHost Host(params string[] tasks)
         {
-            return new HubHost(_folder, tasks);
+            return new HubHost(Folder, tasks);
         }
 
         [Fact]
@@ -69,7 +56,7 @@ namespace HubControl.Tests
         {
             Action<HubInitializationEventArgs>[] failures =
             {
-                e => e.HubConfigurationFile = Path.Combine(_folder, "missing.xml"),
+                e => e.HubConfigurationFile = Path.Combine(Folder, "missing.xml"),
                 e => e.HubConfigurationFile = null,
                 e => e.HubTasksStatusStore = "",
                 e => e.Cancel = true,

@@ -12,24 +12,11 @@ namespace HubControl.Tests
     /// <summary>
     /// The configuration's rules, as a Hub reads them at setup.
     /// </summary>
-    public sealed class ReaderTests : IDisposable
+    public sealed class ReaderTests : HubTestBase
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "hubtests-" + Guid.NewGuid().ToString("N"));
-
-        public ReaderTests()
-        {
-            Directory.CreateDirectory(_folder);
-            RecordingTask.Reset();
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
-        }
-
         private HubHost Setup(string config, Hub.HubReadyType expected)
         {
-            HubHost host = new HubHost(_folder);
+            HubHost host = new HubHost(Folder);
             File.WriteAllText(host.ConfigFile, config);
             Assert.Equal(expected, host.Hub.SetupHub());
             return host;
