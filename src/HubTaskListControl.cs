@@ -271,7 +271,6 @@ namespace Sage.Windows.Forms.Controls.HubControl
 			_CommitmentHeader.Text = reader.CommitmentHeading;
 			_StatusHeader.Width = reader.StatusWidth;
 			_TitleHeader.Width = reader.TitleWidth;
-			_DescriptionHeader.Width = reader.DescriptionWidth;
 			_ChecklistHeader.Width = reader.ChecklistWidth;
 			_CommitmentHeader.Width = reader.DurationWidth;
 			_StatusHeader.Visible = reader.ShowStatusColumn;
