@@ -151,6 +151,7 @@ namespace Sage.Windows.Forms.Controls.HubControl
                     // value.
                     height = Convert.ToInt32(offset);
                 }
+                ownerGraphics.Dispose();
             }
             return height;
         }

@@ -527,13 +527,12 @@ namespace Sage.Windows.Forms.Controls.HubControl
 				// The row only grows, never shrinks: it is resized only when the wrapped
 				// description is taller than the checklist button plus its vertical margins. With
 				// a 16 px button, 3 px margins and text measuring 42 px, the height becomes 42
-				// plus the description's horizontal and vertical padding.
+				// plus the description's vertical padding.
 				if (Convert.ToInt32(size.Height) > _ChecklistButton.Height + _ChecklistButton.Margin.Vertical)
 				{
-					// Padding.Horizontal is added as well as Vertical, so a padding of 2 on every
-					// side adds 8 px, not 4.
-					this.Height = Convert.ToInt32(size.Height) + (_DescriptionLink.Padding.Horizontal + _DescriptionLink.Padding.Vertical);
+					this.Height = Convert.ToInt32(size.Height) + _DescriptionLink.Padding.Vertical;
 				}
+				g.Dispose();
 			}
 		}
 	}

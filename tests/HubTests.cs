@@ -71,6 +71,7 @@ namespace HubControl.Tests
                     Assert.Equal(new[] { "Hub Initialization Failure" }, host.MessageCaptions);
                 }
             }
+            Assert.Empty(new HubTasksReader(Path.Combine(Folder, "missing.xml")).GetTasks(null));
         }
 
         [Fact]
