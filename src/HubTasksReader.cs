@@ -225,7 +225,7 @@ namespace Sage.Windows.Forms.Controls.HubControl
         {
             // Reads only direct task children of the tasks node, in document order, which sets the
             // order of the list.
-            XmlNodeList taskList = ((XmlNode)this.HubConfigFile).SelectNodes(Resources.ROOT_NODE + "//" + Resources.TASKS_NODE + "/" + Resources.SINGLETASK_NODE);
+            XmlNodeList taskList = this.HubConfigFile.SelectNodes(Resources.ROOT_NODE + "//" + Resources.TASKS_NODE + "/" + Resources.SINGLETASK_NODE);
             foreach (XmlNode task in taskList)
             {
                 HubTask taskEntry = GetTask(task, tasksStatus);
