@@ -360,8 +360,7 @@ namespace Sage.Windows.Forms.Controls.HubControl
 		{
 			// A new list is returned, so adding or removing items does not change the hub's tasks;
 			// the HubTask objects themselves are shared.
-			List<HubTask> oHubTasks = new List<HubTask> ( _TaskList.TaskCollection);
-			return oHubTasks ;
+			return new List<HubTask> ( _TaskList.TaskCollection);
 		}
 		/// <summary>
 		/// Returns the execution mode for the task with the given task id
